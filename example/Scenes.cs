@@ -280,7 +280,7 @@ public static class Scenes
             var box = shot.AddComponent<BoxCollider2D>();
             box.size = new Vector2(12, 24);
             box.isTrigger = true;
-            Circle(shot, 6, false);
+            Circle(shot, 3, false);
         }
         else
         {

@@ -36,3 +36,13 @@ public static class Play
         Do("wait 1\nPages NewGame\nwait 0.5\n" + settings + "\nStartButton onClick\nwait " + seconds);
     }
 }
+
+public static class Private
+{
+    /// <summary>Calls a script's own method that the engine or another script would call.</summary>
+    public static object Call(object target, string method, params object[] args)
+    {
+        return target.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public)
+            .Invoke(target, args);
+    }
+}
