@@ -13,6 +13,8 @@ public static class Play
         Random.InitState(seed);
         PlayerPrefs.FilePath = prefs ?? Path.GetTempFileName();
         Time.timeScale = 1;
+        // A new process starts in the first language.
+        CPLocalization.Locale.ChangeLanguage(0);
         Program.Launch(scene);
     }
 
