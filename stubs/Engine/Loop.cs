@@ -237,7 +237,6 @@ namespace UnityEngine
 
         static void Enable(GameObject go)
         {
-            if (!go.self) return;
             if (!go.awoken) { AwakenTree(go); return; }
             foreach (Component c in go.components.ToArray())
             {
@@ -247,12 +246,11 @@ namespace UnityEngine
                     else if (b.enabled) Call(b, Info(b).OnEnable);
                 }
             }
-            foreach (Transform child in go.transform.children.ToArray()) Enable(child.gameObject);
+            foreach (Transform child in go.transform.children.ToArray()) { if (child.gameObject.self) Enable(child.gameObject); }
         }
 
         static void Disable(GameObject go)
         {
-            if (!go.self) return;
             foreach (Component c in go.components.ToArray())
             {
                 if (c is MonoBehaviour b && b.awoken && !b.destroyed)
@@ -261,7 +259,7 @@ namespace UnityEngine
                     if (b.enabled) Call(b, Info(b).OnDisable);
                 }
             }
-            foreach (Transform child in go.transform.children.ToArray()) Disable(child.gameObject);
+            foreach (Transform child in go.transform.children.ToArray()) { if (child.gameObject.self) Disable(child.gameObject); }
         }
 
         internal static GameObject FindWithTag(string tag)
