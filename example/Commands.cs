@@ -139,6 +139,10 @@ public class Commands
             o.WriteLine("page " + i + " " + page.name + ":");
             foreach (Text t in page.GetComponentsInChildren<Text>().Where(t => t.text != "" && t.gameObject.activeInHierarchy))
                 o.WriteLine("  " + t.name + (t.transform.parent != page.transform ? " (" + t.transform.parent.name + ")" : "") + ": " + t.text);
+            foreach (Image img in page.GetComponentsInChildren<Image>().Where(m => m.sprite != null && m.sprite.name != m.name && m.gameObject.activeInHierarchy))
+                o.WriteLine("  " + img.name + " shows " + img.sprite.name);
+            foreach (Slider s in page.GetComponentsInChildren<Slider>()) o.WriteLine("  " + s.name + " = " + s.value + ", tint " + s.GetComponent<Image>().color);
+            foreach (Toggle t in page.GetComponentsInChildren<Toggle>()) o.WriteLine("  " + t.name + (t.isOn ? " on" : " off"));
             foreach (Selectable s in page.GetComponentsInChildren<Selectable>().Where(s => !s.interactable)) o.WriteLine("  " + s.name + " disabled");
         }
         RectTransform panel = g.pageControl.planetICRF;

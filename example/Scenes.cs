@@ -391,7 +391,7 @@ public static class Scenes
         info.research = Label("PlanetResearch", panel.transform, 200, 40);
         GameObject type = Ui("PlanetType", panel.transform, 60, 100, 80, 80);
         info.type = type.AddComponent<Image>();
-        Click("ClosePanel", panel.transform, 1220, 160, 11, pc.ClosePlanetICRF);
+        Click("ClosePanel", panel.transform, 1220, 160, 11, pc.ClosePlanetICRF, () => control.SendMessage("UnfocusFromPlanet"));
         init.productionItems = new GameObject[4];
         for (int i = 0; i < 4; i++)
         {

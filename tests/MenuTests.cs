@@ -98,6 +98,7 @@ public class MenuTests
         Assert.True(Vector3.Distance(Game.ingameCamera.transform.position, p.transform.position) < p.transform.position.magnitude / 2 + 10);
         Play.Do("ClosePanel onClick\nwait 1");
         Assert.Null(Game.Manager.SelectedPlanet);
+        Assert.True(Game.ingameCamera.orthographicSize > 3000);
         Assert.Equal(-200, Game.Manager.pageControl.planetICRF.localPosition.y, 1);
     }
 

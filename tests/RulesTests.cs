@@ -49,6 +49,21 @@ public class RulesTests
     }
 
     [Fact]
+    public void ResearchChoicesCycleWithinTheirTier()
+    {
+        Play.NewGame("FactionSlider value 1");
+        var item = GameObject.Find("ResearchItem1").GetComponent<ResearchItem>();
+        Faction f = Game.Manager.factions[1];
+        Assert.Equal(5, f.researchQueueId[1]);
+        Play.Do("Cycle1 onClick");
+        Assert.Equal(6, f.researchQueueId[1]);
+        Assert.Equal(Game.Manager.data.shipsDB[6].researchCost, f.researchTarget);
+        Assert.Equal(36, item.descriptionId.textIndex);
+        Play.Do("Cycle1 onClick");
+        Assert.Equal(5, f.researchQueueId[1]);
+    }
+
+    [Fact]
     public void TheHistoryRecordsTheScoreEveryFiveSeconds()
     {
         Play.NewGame("", 0.5f);
