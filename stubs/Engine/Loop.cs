@@ -321,8 +321,6 @@ namespace UnityEngine
         internal static void Invoke(MonoBehaviour owner, string name, float time)
         { invokes.Add(new KeyValuePair<float, KeyValuePair<MonoBehaviour, string>>(Time.time + time, new KeyValuePair<MonoBehaviour, string>(owner, name))); }
 
-        internal static void CancelInvokes(MonoBehaviour owner) { invokes.RemoveAll(i => i.Value.Key == owner); }
-
         static void RunInvokes()
         {
             var due = invokes.FindAll(i => i.Key <= Time.time);
@@ -473,8 +471,6 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get { return deltaTime; } }
-        public static int frameCount { get { return Engine.frame; } }
     }
 
     public static class Application

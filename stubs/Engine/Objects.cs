@@ -193,7 +193,6 @@ namespace UnityEngine
         public void StopCoroutine(string methodName) { Engine.StopRoutines(this, methodName); }
         public void StopAllCoroutines() { Engine.StopRoutines(this, null); }
         public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }
-        public void CancelInvoke() { Engine.CancelInvokes(this); }
     }
 
     public class ScriptableObject : Object

@@ -7,7 +7,7 @@ namespace UnityEngine
 {
     public class Rigidbody2D : Component
     {
-        public float mass = 1, drag, angularDrag = 0.05f, gravityScale;
+        public float mass = 1, drag;
         public bool isKinematic;
         public Vector2 velocity;
         Vector2 force;
@@ -15,7 +15,6 @@ namespace UnityEngine
         internal override void Created() { Physics2D.bodies.Add(this); }
         internal override void Removed() { Physics2D.bodies.Remove(this); }
 
-        public void AddForce(Vector2 f) { force += f; }
         public void AddRelativeForce(Vector2 f) { force += (Vector2)(transform.rotation * (Vector3)f); }
 
         internal void Move(float dt)
@@ -34,7 +33,6 @@ namespace UnityEngine
     {
         internal readonly int id = ++Physics2D.ids;
         public bool isTrigger;
-        public Vector2 offset;
 
         internal override void Created() { Physics2D.colliders.Add(this); }
         internal override void Removed() { Physics2D.colliders.Remove(this); }
@@ -48,7 +46,7 @@ namespace UnityEngine
             }
         }
 
-        internal Vector2 Center { get { return (Vector2)transform.position + (Vector2)Vector3.Scale(transform.lossyScale, offset); } }
+        internal Vector2 Center { get { return transform.position; } }
         internal virtual Vector2 Extents { get { return Vector2.zero; } }
         internal virtual float Radius { get { return -1; } }
 
@@ -162,11 +160,11 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center, size = Vector3.one;
+        public Vector3 size = Vector3.one;
 
         internal override float Hit(Ray ray)
         {
-            Vector3 c = transform.position + center, h = Vector3.Scale(size, transform.lossyScale) / 2;
+            Vector3 c = transform.position, h = Vector3.Scale(size, transform.lossyScale) / 2;
             float near = float.NegativeInfinity, far = float.PositiveInfinity;
             float[] o = { ray.origin.x, ray.origin.y, ray.origin.z }, d = { ray.direction.x, ray.direction.y, ray.direction.z };
             float[] lo = { c.x - Math.Abs(h.x), c.y - Math.Abs(h.y), c.z - Math.Abs(h.z) }, hi = { c.x + Math.Abs(h.x), c.y + Math.Abs(h.y), c.z + Math.Abs(h.z) };

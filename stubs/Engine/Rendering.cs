@@ -11,7 +11,6 @@ namespace UnityEngine
     {
         internal static readonly List<Camera> all = new List<Camera>();
         public float orthographicSize = 5;
-        public bool orthographic = true;
         public int cullingMask = -1;
 
         internal override void Created() { all.Add(this); }
@@ -97,8 +96,6 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
-        public float volume = 1;
         public int oneShots { get; private set; }
         public void PlayOneShot(AudioClip clip) { oneShots++; }
     }
@@ -112,20 +109,16 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        None = 0, Return = 13, Escape = 27,
         A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        KeypadEnter = 271, UpArrow = 273, DownArrow, RightArrow, LeftArrow,
+        KeypadEnter = 271,
         Mouse0 = 323, Mouse1, Mouse2
     }
-
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
     public struct Touch
     {
         public int fingerId;
         public Vector2 position;
-        public TouchPhase phase;
     }
 
     /// <summary>Input as the start sets it between frames.</summary>
@@ -142,10 +135,7 @@ namespace UnityEngine
         public static void SetKey(KeyCode key, bool down) { if (down) held.Add(key); else held.Remove(key); }
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return held.Contains(key) && !before.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return !held.Contains(key) && before.Contains(key); }
         public static bool GetMouseButton(int button) { return held.Contains(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 
         internal static void EndFrame()
         {
@@ -183,9 +173,6 @@ namespace UnityEngine
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void SetInt(string key, int value) { Values[key] = value.ToString(); }
         public static int GetInt(string key, int defaultValue = 0) { string v; int i; return Values.TryGetValue(key, out v) && int.TryParse(v, out i) ? i : defaultValue; }
-        public static void SetString(string key, string value) { Values[key] = value; }
-        public static string GetString(string key, string defaultValue = "") { string v; return Values.TryGetValue(key, out v) ? v : defaultValue; }
-        public static void DeleteAll() { Values.Clear(); }
 
         public static void Save()
         {
