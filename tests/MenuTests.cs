@@ -62,11 +62,13 @@ public class MenuTests
     {
         Play.NewGame();
         Camera cam = Game.ingameCamera;
+        var mixer = cam.GetComponent<CameraControl>().sfxMixer;
+        Assert.Equal(-40, mixer.GetFloat("sfxVol", out float far) ? far : 1, 2);
         Play.Do("pinch 2");
         Assert.Equal(1800, cam.orthographicSize, 0);
         Play.Do("pinch 100");
         Assert.Equal(500, cam.orthographicSize, 1);
-        Assert.Equal(0, cam.GetComponent<CameraControl>().sfxMixer.GetFloat("sfxVol", out float vol) ? vol : 1, 2);
+        Assert.Equal(0, mixer.GetFloat("sfxVol", out float near) ? near : 1, 2);
         Play.Do("drag 640 360 740 360");
         Assert.Equal(-100 * 500 / 360f, cam.transform.position.x, 0);
         cam.GetComponent<CameraControl>().invertedPan = true;

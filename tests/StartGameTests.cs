@@ -32,10 +32,10 @@ public class StartGameTests
     [Fact]
     public void ALargerMapHasMorePlanetsAndABiggerCamera()
     {
-        Play.NewGame("MapSlider value 2\nPlanetSlider value 12");
-        Assert.Equal(24, Game.Manager.planets.Count);
+        Play.NewGame("MapSlider value 2");
+        Assert.Equal(30, Game.Manager.planets.Count);
         Assert.Equal(6000 * 1.2f, Game.ingameCamera.orthographicSize, 1);
-        Assert.Equal(24, Game.Manager.planets.Select(p => p.name).Distinct().Count());
+        Assert.Equal(30, Game.Manager.planets.Select(p => p.name).Distinct().Count());
     }
 
     [Fact]
@@ -90,6 +90,16 @@ public class StartGameTests
         Play.Launch("Logo");
         Play.Do("wait 4.1\nkey Escape 0.1\nwait 0.6");
         Assert.NotNull(Game.Manager);
+    }
+
+    [Fact]
+    public void WithNoSceneToLoadTheLogoScreenQuits()
+    {
+        Play.Launch("Logo");
+        GameObject.Find("LogoScreen").GetComponent<CCLogoScreen>().sceneToLoad = "";
+        Play.Do("wait 7");
+        Assert.True(Engine.QuitRequested);
+        Assert.Null(Game.Manager);
     }
 
     [Fact]
