@@ -91,11 +91,7 @@ namespace UnityEngine
             c.Created();
         }
 
-        public T GetComponent<T>()
-        {
-            foreach (Component c in components) { if (c is T found && !c.destroyed) return found; }
-            return default(T);
-        }
+        public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 
         public Component GetComponent(Type type)
         {
