@@ -170,12 +170,11 @@ namespace UnityEngine
             catch (Exception e) { Debug.LogException(e); }
         }
 
-        static object Invoke(MonoBehaviour b, MethodInfo m, object[] args)
+        static void Invoke(MonoBehaviour b, MethodInfo m, object[] args)
         {
-            try { return m.Invoke(b, args); }
+            try { m.Invoke(b, args); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
             catch (Exception e) { Debug.LogException(e); }
-            return null;
         }
 
         internal static void Send(GameObject go, string name, object value, SendMessageOptions options, bool children)
