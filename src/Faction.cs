@@ -113,8 +113,8 @@ public class Faction : MonoBehaviour {
     }
 
     public void UpdateTechnology (bool researchCompleted) {
-        // Level 4 is the maximum, and every queue slot is in production at that point.
-        if (techLevel == 4) {
+        // Level 4 is the maximum, so no research completes past it.
+        if (techLevel == 4 && researchCompleted) {
             return;
         }
         if (researchCompleted) {

@@ -39,8 +39,8 @@ public class ResearchItem : MonoBehaviour {
         for (int i = 0; i < 4; i++)
             techLevelId[i] += id * techLevelChoice[i];
 
-        TechLevelUpdate();
         DisplayItem();
+        TechLevelUpdate();
 
         Manager.techLevelUpdate += TechLevelUpdate;
     }
