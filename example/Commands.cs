@@ -24,19 +24,36 @@ public class Commands
     {
         string[] w = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
         if (w.Length == 0 || w[0].StartsWith("#")) return;
-        switch (w[0])
+        try
         {
-            case "wait": Engine.Run(F(w[1])); return;
-            case "tap": Tap(F(w[1]), F(w[2])); return;
-            case "drag": Drag(F(w[1]), F(w[2]), F(w[3]), F(w[4])); return;
-            case "pinch": Pinch(F(w[1])); return;
-            case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1]), w.Length > 2 ? F(w[2]) : 0); return;
-            case "show": Show(); return;
+            switch (w[0])
+            {
+                case "wait": Engine.Run(F(w[1])); return;
+                case "tap": Tap(F(w[1]), F(w[2])); return;
+                case "drag": Drag(F(w[1]), F(w[2]), F(w[3]), F(w[4])); return;
+                case "pinch": Pinch(F(w[1])); return;
+                case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1]), w.Length > 2 ? F(w[2]) : 0); return;
+                case "show": Show(); return;
+            }
+            if (w.Length < 2) { output.WriteLine("unknown command: " + line); return; }
+            GameObject go = GameObject.Find(w[0]);
+            if (go == null) { output.WriteLine("no object " + w[0]); return; }
+            if (Disabled(go)) { output.WriteLine(w[0] + " is disabled"); return; }
+            if (!Member(go, w[1], w.Length > 2 ? w[2] : null)) output.WriteLine("no member " + w[1] + " on " + w[0]);
         }
-        if (w.Length < 2) { output.WriteLine("unknown command: " + line); return; }
-        GameObject go = GameObject.Find(w[0]);
-        if (go == null) { output.WriteLine("no object " + w[0]); return; }
-        if (!Member(go, w[1], w.Length > 2 ? w[2] : null)) output.WriteLine("no member " + w[1] + " on " + w[0]);
+        // A script's exception is logged as the engine logs it; the next line still runs.
+        catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+        catch (Exception e) { output.WriteLine("bad line: " + line + " (" + e.Message + ")"); }
+    }
+
+    /// <summary>A control that is not interactable, or stands in a group that is not, takes no input.</summary>
+    static bool Disabled(GameObject go)
+    {
+        Selectable s = go.GetComponent<Selectable>();
+        if (s == null) return false;
+        bool on = s.interactable;
+        for (Transform t = go.transform; t != null; t = t.parent) on &= t.GetComponent<CanvasGroup>()?.interactable != false;
+        return !on;
     }
 
     static object Convert(string value, Type type)
@@ -144,6 +161,7 @@ public class Commands
             foreach (Slider s in page.GetComponentsInChildren<Slider>()) o.WriteLine("  " + s.name + " = " + s.value + ", tint " + s.GetComponent<Image>().color);
             foreach (Toggle t in page.GetComponentsInChildren<Toggle>()) o.WriteLine("  " + t.name + (t.isOn ? " on" : " off"));
             foreach (Selectable s in page.GetComponentsInChildren<Selectable>().Where(s => !s.interactable)) o.WriteLine("  " + s.name + " disabled");
+            foreach (ResearchProgress r in page.GetComponentsInChildren<ResearchProgress>()) o.WriteLine(string.Format(inv, "  {0} fill {1:0.00}", r.name, r.GetComponent<Image>().fillAmount));
         }
         RectTransform panel = g.pageControl.planetICRF;
         o.WriteLine("planet panel " + (panel.localPosition.y > -panel.rect.height / 2 ? "open" : "closed")
@@ -169,8 +187,10 @@ public class Commands
         }
         foreach (Planet p in g.planets.Where(p => p != null))
         {
-            o.WriteLine(string.Format(inv, "planet {0} type {1} owner {2} stability {3:0} at {4} production {5}", p.name, p.planetId, p.factionId,
-                p.Stability * 100, V(p.transform.position), string.Join("/", (p.fillRatio ?? new float[0]).Select(r => r.ToString("0.00", inv)))));
+            SpriteRenderer icon = p.GetComponentsInChildren<QuickInfoScaler>()[0].GetComponent<SpriteRenderer>();
+            o.WriteLine(string.Format(inv, "planet {0} type {1} owner {2} stability {3:0} at {4} production {5}{6}", p.name, p.planetId, p.factionId,
+                p.Stability * 100, V(p.transform.position), string.Join("/", (p.fillRatio ?? new float[0]).Select(r => r.ToString("0.00", inv))),
+                icon.enabled && icon.sprite != null ? string.Format(inv, " quick info {0} scale {1:0.0}", icon.sprite.name, icon.transform.localScale.x) : ""));
         }
     }
 }

@@ -348,6 +348,7 @@ public static class Scenes
         flag.AddComponent<Image>();
         game.countryFlag = flag.AddComponent<AutoChangeFlag>();
         game.countryFlag.flags = new[] { Blank("FlagEnglish"), Blank("FlagFrench") };
+        flag.GetComponent<Image>().sprite = game.countryFlag.flags[0];
         Click("QuitButton", home, 640, 260, 4, game.QuitGame);
         game.musicToggle = Check("MusicToggle", home, 640, 200, 21, true, v => game.Music = v);
 
@@ -371,7 +372,9 @@ public static class Scenes
         Check("QuickInfoToggle", play, 340, 680, 22, false, v => game.QuickInfoEnable = v);
         GameObject income = Ui("Income", play, 1100, 680);
         income.AddComponent<Image>();
-        income.AddComponent<IncomeInformation>();
+        var incomeInfo = income.AddComponent<IncomeInformation>();
+        incomeInfo.positiveSprite = Blank("Positive");
+        incomeInfo.negativeSprite = Blank("Negative");
         Label("Value", income.transform, 1100, 680);
         Ui("ResearchBar", play, 640, 700, 400, 10).AddComponent<ResearchProgress>();
         for (int i = 0; i < 4; i++)

@@ -131,15 +131,17 @@ public class Missile : Ammo
 
         else
         {
+            // Ship colliders are children of the ship object, which receives the hit; a collider
+            // with no parent, such as a missile in flight, receives it itself.
+            Transform target = coll.transform.parent != null ? coll.transform.parent : coll.transform;
             if (w != null)
             {
-                // Ship colliders are children of the ship object, which receives the hit.
-                coll.transform.parent.SendMessage("HitBy", w, SendMessageOptions.DontRequireReceiver);
+                target.SendMessage("HitBy", w, SendMessageOptions.DontRequireReceiver);
             }
 
             else
             {
-                coll.transform.parent.SendMessage("Hit", damage, SendMessageOptions.DontRequireReceiver);
+                target.SendMessage("Hit", damage, SendMessageOptions.DontRequireReceiver);
             }
             
             RemoveThis();

@@ -117,6 +117,26 @@ public class BattleTests
     }
 
     [Fact]
+    public void AMissileHitsAnEnemyMissileInFlight()
+    {
+        Play.NewGame();
+        Ship[] ships = { Spawn(2, 2, 0, -4500), Spawn(2, 1, 0, -4500) };
+        Engine.Step();
+        Missile[] m = ships.Select(s => Field<Transform[]>(s.GetComponentsInChildren<Weapon>().First(w => w.HitPoints > 0), "projectiles")[0].GetComponent<Missile>()).ToArray();
+        foreach (Missile x in m)
+        {
+            x.transform.parent = null;
+            x.transform.position = new Vector3(0, -6000, 0);
+            x.gameObject.SetActive(true);
+        }
+        // Only the first missile's trigger is on, so the second takes the hit.
+        m[1].GetComponent<BoxCollider2D>().enabled = false;
+        Engine.Step();
+        Assert.True(Field<float>(m[1], "hull") < 0);
+        Assert.True(Field<bool>(m[0], "isDying"));
+    }
+
+    [Fact]
     public void ALeftRunningGameHasBattlesAndCaptures()
     {
         Play.NewGame("", 120);
@@ -186,7 +206,7 @@ public class BattleTests
         Assert.Equal("battle", audio.paused.audioMixer.current.name);
         Play.Do("wait 2");
         Assert.Equal("unpaused", audio.paused.audioMixer.current.name);
-        Play.Do("MenuButton onClick");
+        Play.Do("MenuButton onClick\nwait 0.5");
         Assert.Equal("paused", audio.paused.audioMixer.current.name);
         Play.Do("Continue onClick");
         Assert.Equal("unpaused", audio.paused.audioMixer.current.name);

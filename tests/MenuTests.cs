@@ -44,6 +44,27 @@ public class MenuTests
     }
 
     [Fact]
+    public void ADisabledControlOrOneOnAClosedPageTakesNoCommand()
+    {
+        Play.Launch();
+        string said = Play.Do("wait 1\nContinue onClick\nStartButton onClick");
+        Assert.Contains("Continue is disabled", said);
+        Assert.Contains("StartButton is disabled", said);
+        Assert.Equal(0, Page(2).alpha);
+        Assert.False(Game.Manager.InProgress);
+    }
+
+    [Fact]
+    public void ABadLineIsReportedAndAScriptsExceptionLoggedAndTheNextLineRuns()
+    {
+        Play.Launch();
+        string said = Play.Do("key Space 0\ntap 10\nwait 1\nPages NewGame\nwait 0.5\nStartButton onClick\nQuickInfoToggle isOn true\nshow");
+        Assert.Contains("bad line: key Space 0", said);
+        Assert.Contains("bad line: tap 10", said);
+        Assert.Contains("== time", said);
+    }
+
+    [Fact]
     public void SlidersTintTheColourAndShowTheirHints()
     {
         Play.Launch();

@@ -49,13 +49,35 @@ public class RulesTests
     }
 
     [Fact]
+    public void AGameStartedAtTheLastLevelBuildsEachFactionsOwnQueue()
+    {
+        Play.NewGame("TechSlider value 4");
+        Faction f = Game.Manager.factions[2];
+        Assert.Equal(4, f.techLevel);
+        Assert.Equal(2, f.productionQueueId[0]);
+        Assert.Equal(f.researchQueueId, f.productionQueueId);
+    }
+
+    [Fact]
+    public void TiersBelowTheStartingLevelReadFinishedAndTakeNoCycle()
+    {
+        Play.NewGame("TechSlider value 2");
+        var item = GameObject.Find("ResearchItem0").GetComponent<ResearchItem>();
+        Assert.Equal("FINISHED", item.researchPoint.text);
+        Faction player = Game.Manager.factions[0];
+        int[] queue = (int[])player.researchQueueId.Clone();
+        Assert.Contains("Cycle1 is disabled", Play.Do("ResearchButton onClick\nCycle1 onClick"));
+        Assert.Equal(queue, player.researchQueueId);
+    }
+
+    [Fact]
     public void ResearchChoicesCycleWithinTheirTier()
     {
         Play.NewGame("FactionSlider value 1");
         var item = GameObject.Find("ResearchItem1").GetComponent<ResearchItem>();
         Faction f = Game.Manager.factions[1];
         Assert.Equal(5, f.researchQueueId[1]);
-        Play.Do("Cycle1 onClick");
+        Play.Do("ResearchButton onClick\nCycle1 onClick");
         Assert.Equal(6, f.researchQueueId[1]);
         Assert.Equal(Game.Manager.data.shipsDB[6].researchCost, f.researchTarget);
         Assert.Equal(36, item.descriptionId.textIndex);

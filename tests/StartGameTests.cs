@@ -27,6 +27,11 @@ public class StartGameTests
         Assert.True(GameObject.Find("Production1").GetComponent<ProductionItem>().padlock.activeSelf);
         Assert.True(g.InProgress && !g.Pause && Game.ingameCamera.enabled);
         Assert.Equal(3600, Game.ingameCamera.orthographicSize, 1);
+        var income = GameObject.Find("Income").GetComponent<UnityEngine.UI.Image>();
+        Assert.Equal("Positive", income.sprite.name);
+        g.factions[1].expenses = 100;
+        Play.Do("wait 0.3");
+        Assert.Equal("Negative", income.sprite.name);
     }
 
     [Fact]
