@@ -113,8 +113,8 @@ public class Commands
             float d = from * (float)Math.Pow(scale, (float)i / steps);
             Input.touches = new[]
             {
-                new Touch { fingerId = 0, position = new Vector2(cx - d, cy) },
-                new Touch { fingerId = 1, position = new Vector2(cx + d, cy) },
+                new Touch { fingerId = 0, position = new Vector2(cx - d, cy), phase = i == 0 ? TouchPhase.Began : TouchPhase.Moved },
+                new Touch { fingerId = 1, position = new Vector2(cx + d, cy), phase = i == 0 ? TouchPhase.Began : TouchPhase.Moved },
             };
             Engine.Step();
         }

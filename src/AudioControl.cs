@@ -19,6 +19,8 @@ public class AudioControl : MonoBehaviour {
         }
         else {
             unpaused.TransitionTo(transitionTime);
+            // Battle music comes back on the next check while the battle goes on.
+            battleMusicOn = false;
         }
     }
 

@@ -144,7 +144,7 @@ public class CCLogoScreen : MonoBehaviour {
         if (!logos[logoIndex].skippable) return false;
 
         //Skippable on mobile
-        if (Input.touchCount >= 1) return true;
+        if (Input.touchCount >= 1 && Input.GetTouch(0).phase == TouchPhase.Began) return true;
 
         //Skippable on desktop
         foreach (KeyCode key in skipKeys) {

@@ -33,8 +33,8 @@ public class FactionValue : MonoBehaviour {
 
     IEnumerator HistoryUpdate () {
         while (true) {
-            // Because of the OR, history stops only when the game is both paused and finished.
-            if (!Game.Manager.Pause || !Game.Manager.Finish) {
+            // History stops while the game is paused or finished.
+            if (!Game.Manager.Pause && !Game.Manager.Finish) {
                 fleetValueHistory.Add(fleetValue);
                 planetCountHistory.Add(planetCount);
                 scoreHistory.Add(Score());

@@ -14,8 +14,8 @@ public class FleetBeaconRing : MonoBehaviour
 	void Start () {
 		
 		go = gameObject;
-		LeanTween.scale(go, new Vector3(pulseRadius, pulseRadius, 1), duration).setLoopType(LeanTweenType.easeOutQuad);
-		LeanTween.alpha(go, 0, duration).setLoopType(LeanTweenType.easeOutQuad);
+		LeanTween.scale(go, new Vector3(pulseRadius, pulseRadius, 1), duration).setEase(LeanTweenType.easeOutQuad).setLoopType(LeanTweenType.clamp);
+		LeanTween.alpha(go, 0, duration).setEase(LeanTweenType.easeOutQuad).setLoopType(LeanTweenType.clamp);
 	}
 	
 	void OnBecameVisible ()

@@ -248,10 +248,10 @@ public class Game : MonoBehaviour
         // Play time and frame-rate tracking stop while paused or after the game ends.
         if (isPaused || isFinish) { return; }
 
-        timePlayed += Time.deltaTime;
-        // Exponential moving average of frame time with factor 0.1, so one slow frame barely moves
-        // fps.
-        deltaTime += (Time.deltaTime - deltaTime) * 0.1f;
+        timePlayed += Time.unscaledDeltaTime;
+        // Exponential moving average of real frame time with factor 0.1, so one slow frame barely
+        // moves fps.
+        deltaTime += (Time.unscaledDeltaTime - deltaTime) * 0.1f;
         fps = 1.0f / deltaTime;
 
         // Game speed is lowered on slower devices, from 0.9 at 35 fps or more down to 0.5 below 20
@@ -312,22 +312,21 @@ public class Game : MonoBehaviour
 
         pageControl.pages[5].SendMessage("TimePlayed", time);
 
-        // The "#,###" format prints an empty string for zero.
-        string score = factions[SelectedFactionIndex].history.scores.ToString("#,###");
+        string score = factions[SelectedFactionIndex].history.scores.ToString("#,##0");
         pageControl.pages[5].SendMessage("Score", score);
 
         // Indices 0 to 3 of builtShipsCount are corvettes, frigates, destroyers and cruisers, in
         // that order.
-        string corvCount = factions[SelectedFactionIndex].history.builtShipsCount[0].ToString("#,###");
+        string corvCount = factions[SelectedFactionIndex].history.builtShipsCount[0].ToString("#,##0");
         pageControl.pages[5].SendMessage("CorvettesBuilt", corvCount);
 
-        string firgCount = factions[SelectedFactionIndex].history.builtShipsCount[1].ToString("#,###");
+        string firgCount = factions[SelectedFactionIndex].history.builtShipsCount[1].ToString("#,##0");
         pageControl.pages[5].SendMessage("FrigatesBuilt", firgCount);
 
-        string destCount = factions[SelectedFactionIndex].history.builtShipsCount[2].ToString("#,###");
+        string destCount = factions[SelectedFactionIndex].history.builtShipsCount[2].ToString("#,##0");
         pageControl.pages[5].SendMessage("DestroyersBuilt", destCount);
 
-        string cruiCount = factions[SelectedFactionIndex].history.builtShipsCount[3].ToString("#,###");
+        string cruiCount = factions[SelectedFactionIndex].history.builtShipsCount[3].ToString("#,##0");
         pageControl.pages[5].SendMessage("CruisersBuilt", cruiCount);
 
         pageControl.EndGame();

@@ -98,12 +98,10 @@ public class Planet : MonoBehaviour
 		StopCoroutine("IntervalUpdate");
 		//Substracting existing ownership faction
 		faction.revenue -= planetId / 10.0f;
-		faction.revenue -= commerce;
+		faction.revenue -= commerce * Stability;
 		faction.history.planetCount--;
 		faction.researchGenerated -= research;
-		// Only three quarters of the value leaves the old owner's history while the new owner
-		// gains all of it.
-		faction.history.planetValue -= planetValue * .75f;
+		faction.history.planetValue -= planetValue;
 		
 		factionId = newFactionId;
 		// Faction layers start at 10; Hit maps a weapon layer back to a faction id with the same
@@ -118,7 +116,7 @@ public class Planet : MonoBehaviour
 		fillRatio = new float[4];
 		//Adding existing ownership faction
 		faction.revenue += planetId / 10.0f;
-		faction.revenue += commerce;
+		faction.revenue += commerce * Stability;
 		faction.history.planetCount++;
 		faction.researchGenerated += research;
 		faction.history.planetValue += planetValue;
@@ -153,7 +151,7 @@ public class Planet : MonoBehaviour
 	{
 		while (true)
 		{
-			if (Game.Manager.Pause && Game.Manager.Finish)
+			if (Game.Manager.Pause || Game.Manager.Finish)
 			{
 				yield return new WaitForSeconds(1.0f);
 				continue;
@@ -294,6 +292,8 @@ public class Planet : MonoBehaviour
 	
 	void Hit (float dmg, int layerId)
 	{
+		// Commerce follows stability, so the damage takes its share of revenue away.
+		faction.revenue -= commerce * dmg / 100f;
 		stability -= dmg;
 		// Capture needs stability below -10, not just zero; the attacker's faction is its layer
 		// minus 10.

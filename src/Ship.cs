@@ -393,6 +393,7 @@ public class Ship : MonoBehaviour
 			Color c = Game.Manager.ColorSelection[faction.colorId];
 			// Colour dims to half brightness as hull falls toward zero.
 			c *= 0.5f + HullRatio * 0.5f;
+			c.a = 1;
 			graphic.color = c;
 			yield return new WaitForSeconds(1.0f);
 		}

@@ -49,8 +49,8 @@ public class SimpleFade : MonoBehaviour
                 break;
         }
 
-        yield return new WaitForSeconds(.1f);
-        // The object is destroyed about 0.1 seconds after the fade starts, not when it ends.
+        yield return new WaitForSeconds(duration);
+        // The object is destroyed once the fade has ended.
         Destroy(gameObject);
     }
 }

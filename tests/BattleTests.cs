@@ -37,6 +37,9 @@ public class BattleTests
         Assert.True(player.fleetBeacons[0].gameObject.activeSelf);
         Assert.True(Vector3.Distance(new Vector3(600, 400, 0), player.fleetBeacons[0].transform.position) < 1);
         Assert.Equal("-", GameObject.Find("Dropper0").GetComponent<FleetBeaconDropper>().fleetLabel.text);
+        // The ring's pulse eases out: a quarter of the way through it has grown by almost half.
+        Play.Do("wait 0.375");
+        Assert.InRange(player.fleetBeacons[0].transform.GetChild(0).localScale.x, 1.8f, 2.0f);
         Play.Do("wait 5.2");
         Assert.All(player.ships, s => Assert.Equal(0, s.fleetId));
         Ship[] fleet = player.ships.ToArray();
@@ -139,7 +142,7 @@ public class BattleTests
     [Fact]
     public void ALeftRunningGameHasBattlesAndCaptures()
     {
-        Play.NewGame("", 120);
+        Play.NewGame("", 60);
         Assert.Contains(Game.Manager.planets.Skip(3), p => p.factionId != 3);
         Assert.True(Game.Manager.factions.Sum(f => f.history.destroyedShipsCount.Sum()) > 0);
     }

@@ -23,7 +23,7 @@ public class EndGameTests
         Assert.Equal(Line(97), Text("Result"));
         Assert.Equal(Line(57), Text("FactionName"));
         Assert.Equal("00:00:0" + (int)Game.Manager.timePlayed, Text("TimePlayed"));
-        Assert.Equal("Corvettes: ", Text("Corvettes"));
+        Assert.Equal("Corvettes: 0", Text("Corvettes"));
         Assert.Equal("defeat", Game.Manager.GetComponent<AudioControl>().paused.audioMixer.current.name);
         Play.Do("wait 0.5");
         Assert.Equal(1, Game.Manager.pageControl.pages[5].alpha);
@@ -44,7 +44,7 @@ public class EndGameTests
         Assert.Equal(Line(96), Text("Result"));
         Assert.Equal(Line(59), Text("FactionName"));
         FactionValue h = Game.Manager.factions[2].history;
-        Assert.Equal(h.scores.ToString("#,###"), Text("Score"));
+        Assert.Equal(h.scores.ToString("#,##0"), Text("Score"));
         Assert.Equal("Corvettes: " + h.builtShipsCount[0], Text("Corvettes"));
         Assert.Equal("victory", Game.Manager.GetComponent<AudioControl>().paused.audioMixer.current.name);
     }

@@ -22,6 +22,24 @@ public class RulesTests
     }
 
     [Fact]
+    public void CommerceFollowsStabilityThroughDamageAndCapture()
+    {
+        Play.NewGame();
+        Faction player = Game.Manager.factions[0], neutral = Game.Manager.factions[3];
+        Planet home = Game.Manager.planets[0], p = Game.Manager.planets[5];
+        float revenue = player.revenue;
+        Private.Call(home, "Hit", 50f, 12);
+        Assert.Equal(revenue - home.Commerce / 2, player.revenue, 3);
+        Play.Do("wait 45");
+        Assert.Equal(1, home.Stability);
+        Assert.Equal(revenue, player.revenue, 3);
+        float neutralRevenue = neutral.revenue;
+        Private.Call(p, "Hit", 111f, 10);
+        Assert.Equal(neutralRevenue - p.planetId / 10f - p.Commerce, neutral.revenue, 3);
+        Assert.Equal(revenue + p.planetId / 10f + p.Commerce * p.Stability, player.revenue, 3);
+    }
+
+    [Fact]
     public void APlanetFallsOnlyBelowMinusTen()
     {
         Play.NewGame();

@@ -32,6 +32,9 @@ public class SandboxTests
         var image = GameObject.Find("Fade").GetComponent<UnityEngine.UI.Image>();
         Play.Do("wait 0.15");
         Assert.InRange(image.canvasRenderer.GetAlpha(), 0.5f, 0.99f);
+        Play.Do("wait 0.4");
+        Assert.NotNull(GameObject.Find("Fade"));
+        Assert.InRange(image.canvasRenderer.GetAlpha(), 0, 0.2f);
         Play.Do("wait 0.1");
         Assert.Null(GameObject.Find("Fade"));
     }

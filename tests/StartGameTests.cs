@@ -59,6 +59,20 @@ public class StartGameTests
     }
 
     [Fact]
+    public void NothingIsBuiltWhileTheGameIsPaused()
+    {
+        Play.NewGame("", 1);
+        Faction player = Game.Manager.factions[0];
+        Play.Do("MenuButton onClick");
+        float fill = Game.Manager.planets[0].fillRatio[0];
+        Play.Do("wait 30");
+        Assert.Equal(fill, Game.Manager.planets[0].fillRatio[0]);
+        Assert.Empty(player.ships);
+        Play.Do("Continue onClick\nwait 30");
+        Assert.NotEmpty(player.ships);
+    }
+
+    [Fact]
     public void ResearchRaisesTheTechLevelAndUnlocksASlot()
     {
         Play.NewGame("", 1);
@@ -90,10 +104,14 @@ public class StartGameTests
     }
 
     [Fact]
-    public void TheSecondLogoCanBeSkippedByKey()
+    public void TheSecondLogoCanBeSkippedByKeyOrTouch()
     {
         Play.Launch("Logo");
         Play.Do("wait 4.1\nkey Escape 0.1\nwait 0.6");
+        Assert.NotNull(Game.Manager);
+        // A touch held over several frames skips once, so the fade-out is not restarted.
+        Play.Launch("Logo");
+        Play.Do("wait 4.1\npinch 2\nwait 0.3");
         Assert.NotNull(Game.Manager);
     }
 

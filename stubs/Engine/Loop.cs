@@ -468,6 +468,7 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
+        public static float unscaledDeltaTime { get { return Engine.FrameLength; } }
         public static float time { get; internal set; }
         public static float timeScale { get; set; } = 1f;
     }

@@ -115,10 +115,13 @@ namespace UnityEngine
         Mouse0 = 323, Mouse1, Mouse2
     }
 
+    public enum TouchPhase { Began, Moved }
+
     public struct Touch
     {
         public int fingerId;
         public Vector2 position;
+        public TouchPhase phase;
     }
 
     /// <summary>Input as the start sets it between frames.</summary>
