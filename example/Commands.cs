@@ -111,10 +111,11 @@ public class Commands
         for (int i = 0; i <= steps; i++)
         {
             float d = from * (float)Math.Pow(scale, (float)i / steps);
+            TouchPhase phase = i == 0 ? TouchPhase.Began : TouchPhase.Moved;
             Input.touches = new[]
             {
-                new Touch { fingerId = 0, position = new Vector2(cx - d, cy), phase = i == 0 ? TouchPhase.Began : TouchPhase.Moved },
-                new Touch { fingerId = 1, position = new Vector2(cx + d, cy), phase = i == 0 ? TouchPhase.Began : TouchPhase.Moved },
+                new Touch { fingerId = 0, position = new Vector2(cx - d, cy), phase = phase },
+                new Touch { fingerId = 1, position = new Vector2(cx + d, cy), phase = phase },
             };
             Engine.Step();
         }
