@@ -320,8 +320,8 @@ public class Game : MonoBehaviour
         string corvCount = factions[SelectedFactionIndex].history.builtShipsCount[0].ToString("#,##0");
         pageControl.pages[5].SendMessage("CorvettesBuilt", corvCount);
 
-        string firgCount = factions[SelectedFactionIndex].history.builtShipsCount[1].ToString("#,##0");
-        pageControl.pages[5].SendMessage("FrigatesBuilt", firgCount);
+        string frigCount = factions[SelectedFactionIndex].history.builtShipsCount[1].ToString("#,##0");
+        pageControl.pages[5].SendMessage("FrigatesBuilt", frigCount);
 
         string destCount = factions[SelectedFactionIndex].history.builtShipsCount[2].ToString("#,##0");
         pageControl.pages[5].SendMessage("DestroyersBuilt", destCount);

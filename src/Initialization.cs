@@ -44,14 +44,14 @@ public class Initialization : MonoBehaviour
 
     void InitializePhaseTwo()
     {
-        InitialiazeFactions();
+        InitializeFactions();
         InitializeMap();
         InitializeResearch();
         // Set last so ownership updates only start once factions and planets exist.
         game.planetOwnershipUpdate = true;
     }
     
-    void InitialiazeFactions()
+    void InitializeFactions()
     {
         int col = (int)game.SelectedColorIndex;
         int length = 2;

@@ -8,7 +8,7 @@ public class Missile : Ammo
     public bool isTorpedo;
     public GameObject explosion;
 
-    bool initiliazing = true;
+    bool initializing = true;
     bool isDying;
 
     float acceleration;
@@ -49,7 +49,7 @@ public class Missile : Ammo
     void Update()
 	{
         // Idle while parked, paused or exploding.
-        if (initiliazing || Game.Manager.Pause || isDying)
+        if (initializing || Game.Manager.Pause || isDying)
             return;
 
         if (isTorpedo)
@@ -74,7 +74,7 @@ public class Missile : Ammo
         acceleration = 0f;
         boxColl.enabled = false;
 
-        if (!initiliazing)
+        if (!initializing)
         {
             Instantiate(explosion, t.position, t.rotation);
 
@@ -111,7 +111,7 @@ public class Missile : Ammo
         t.localEulerAngles = Vector3.zero;
         hull = w.HitPoints;
         lifetime = 0f;
-        initiliazing = false;
+        initializing = false;
         boxColl.enabled = true;
         isDying = false;
         gameObject.SetActive(false);

@@ -16,7 +16,7 @@ public class PlanetProjectile : MonoBehaviour
     Transform t;
     Transform parent;
 
-    bool initiliazing = true;
+    bool initializing = true;
 
 	void Init()
 	{
@@ -43,7 +43,7 @@ public class PlanetProjectile : MonoBehaviour
 
 	void Update()
 	{
-        if (initiliazing || Manager.Pause)
+        if (initializing || Manager.Pause)
 			return;
 
 		t.Translate(0f, speed * Time.deltaTime, 0f, Space.Self);
@@ -67,7 +67,7 @@ public class PlanetProjectile : MonoBehaviour
         t.parent = parent;
         t.localPosition = Vector3.zero;
         t.localEulerAngles = Vector3.zero;
-        initiliazing = false;
+        initializing = false;
         gameObject.SetActive(false);
     }
 

@@ -6,7 +6,7 @@ public class Projectile : Ammo
     int layer;
     int speed;
     Transform t;
-    bool initiliazing = true;
+    bool initializing = true;
 
     void Init()
     {
@@ -28,9 +28,9 @@ public class Projectile : Ammo
 
     void Update()
     {
-        // initiliazing starts true and is cleared only in RemoveThis, so a shot stays still until
+        // initializing starts true and is cleared only in RemoveThis, so a shot stays still until
         // it has once been returned to its weapon.
-        if (initiliazing || Game.Manager.Pause)
+        if (initializing || Game.Manager.Pause)
             return;
 
         t.Translate(0f, speed * Time.deltaTime, 0f, Space.Self);        
@@ -55,7 +55,7 @@ public class Projectile : Ammo
         t.localPosition = Vector3.zero;
         t.localEulerAngles = Vector3.zero;
 
-        initiliazing = false;
+        initializing = false;
 
         gameObject.SetActive(false);
     }

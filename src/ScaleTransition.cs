@@ -8,10 +8,10 @@ public class ScaleTransition : MonoBehaviour
     RectTransform[] rectTransforms;
     float duration;
 
-    void SetDefaultScale(Vector3 defaulScale)
+    void SetDefaultScale(Vector3 defaultScale)
     {
         foreach (var rt in rectTransforms)
-            rt.localScale = defaulScale;
+            rt.localScale = defaultScale;
     }
 
     void Init()
