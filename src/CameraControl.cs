@@ -34,8 +34,7 @@ public class CameraControl : MonoBehaviour {
         // For example, a 1920x1080 screen gives 921600/2073600, about 0.44, so 440 dpi becomes a
         // ReferenceDpi of 196.
         float ratio = referencePixels / oldRes;
-        float newDpiPixels = Mathf.RoundToInt(Screen.dpi * ratio);
-        lt.ReferenceDpi = Mathf.RoundToInt(newDpiPixels);
+        lt.ReferenceDpi = Mathf.RoundToInt(Screen.dpi * ratio);
         Debug.Log(Screen.dpi);
         StartCoroutine("StarfieldUpdate");
     }

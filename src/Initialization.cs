@@ -130,8 +130,7 @@ public class Initialization : MonoBehaviour
         {
             if(i == 0)
             {
-                int position = Random.Range(0, 3);
-                factionSectors[i] = position;
+                factionSectors[i] = Random.Range(0, 3);
             }
             else
             {

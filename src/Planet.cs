@@ -252,7 +252,7 @@ public class Planet : MonoBehaviour
 	
 	void LaunchShip (int id, int i)
 	{
-		GameObject go = Instantiate(Game.Manager.shipPrefabs[id]) as GameObject;
+		GameObject go = Instantiate(Game.Manager.shipPrefabs[id]);
 		Transform t = go.transform;
 		t.position = spawnPoint.position;
 		t.rotation = spawnPoint.rotation;

@@ -34,8 +34,7 @@ public class PlanetWeapon : MonoBehaviour {
         // With armed planets turned off the whole parent object is disabled.
         if (!Manager.ArmedPlanets)
         {
-            var parent = transform.parent;
-            parent.gameObject.SetActive(false);
+            transform.parent.gameObject.SetActive(false);
             return;
         }
 

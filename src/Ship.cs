@@ -95,7 +95,7 @@ public class Ship : MonoBehaviour
 		// Ships with no base shield get no bubble.
 		if(shield > 0)
 		{
-			GameObject newShield = Instantiate(shieldPrefab, t.position, t.rotation) as GameObject;
+			GameObject newShield = Instantiate(shieldPrefab, t.position, t.rotation);
 			newShield.transform.parent = t;
 			
 			// Ship ids are grouped by class: 0-2 corvette, 3-8 frigate, 9-17 destroyer, 18 and up
@@ -299,7 +299,6 @@ public class Ship : MonoBehaviour
 	
 	void HitBy (Weapon w)
 	{
-		Weapon weapon = w as Weapon;
 		if(attackTarget == null)
 		{
 			SetAttackTarget(w.transform);
@@ -307,13 +306,13 @@ public class Ship : MonoBehaviour
 		
 		float dmg;
 		//For Continuous Beam
-		if(weapon.Speed == 10000f)
+		if(w.Speed == 10000f)
 		{
-			dmg = weapon.Damage * Time.deltaTime;
+			dmg = w.Damage * Time.deltaTime;
 		}
 		else
 		{
-			dmg = weapon.Damage;
+			dmg = w.Damage;
 		}
 		Hit(dmg);
 	}
@@ -342,7 +341,7 @@ public class Ship : MonoBehaviour
 		
 		if(hull <= 0)
 		{
-			GameObject go = Instantiate(explosionPrefab, t.position, t.rotation) as GameObject;
+			GameObject go = Instantiate(explosionPrefab, t.position, t.rotation);
 			explosionT = go.transform;
 			
 			gameObject.BroadcastMessage("IsDying", SendMessageOptions.DontRequireReceiver);

@@ -141,7 +141,7 @@ public class ShipMovement : MonoBehaviour
 			// Within 200 units larger ships brake later, e.g. size 2 at distance 50 gives 0.5,
 			// capped at the size value.
 			throttle = distance / (200f / s.Size);
-			throttle = Mathf.Min(throttle, (float)s.Size);
+			throttle = Mathf.Min(throttle, s.Size);
 		}
 	}
 }
