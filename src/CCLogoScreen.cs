@@ -115,12 +115,12 @@ public class CCLogoScreen : MonoBehaviour {
 
         // If no scene name is set, the application quits instead of loading a scene.
         if (string.IsNullOrEmpty(sceneToLoad))
-            Loopback();
+            Quit();
         else
             SceneManager.LoadScene(sceneToLoad);
     }
 
-    private void Loopback () {
+    private void Quit () {
         Application.Quit();
     }
 

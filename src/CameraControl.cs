@@ -30,10 +30,10 @@ public class CameraControl : MonoBehaviour {
         Game.Manager.focusOnPlanet += FocusOnPlanet;
         cam = GetComponent<Camera>();
 
-        float oldRes = Screen.width * Screen.height;
+        float screenPixels = Screen.width * Screen.height;
         // For example, a 1920x1080 screen gives 921600/2073600, about 0.44, so 440 dpi becomes a
         // ReferenceDpi of 196.
-        float ratio = referencePixels / oldRes;
+        float ratio = referencePixels / screenPixels;
         lt.ReferenceDpi = Mathf.RoundToInt(Screen.dpi * ratio);
         Debug.Log(Screen.dpi);
         StartCoroutine("StarfieldUpdate");

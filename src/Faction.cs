@@ -278,16 +278,16 @@ public class Faction : MonoBehaviour {
 
         //Check if fleet beacon is deployed on a controlled planet
         if(Game.Manager.PersistentAI){
-            int temp = 0;
+            int beaconIndex = 0;
             foreach(FleetBeacon fb in fleetBeacons){
                 foreach(Planet p in planets){
                     if(fb.transform.position == p.transform.position && p.factionId == factionId){
                         // With PersistentAI on, only beacons sitting on an already owned planet,
                         // or on the origin, are reassigned.
-                        emptyBeacon[temp] = true;
+                        emptyBeacon[beaconIndex] = true;
                     }
                 }
-                temp++;
+                beaconIndex++;
             }            
         }
         else {

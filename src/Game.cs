@@ -267,16 +267,16 @@ public class Game : MonoBehaviour
     {
         if(isFinish) { return; }
 
-        int v = 0;
+        int eliminated = 0;
         // The player is defeated only with no planets and no fleet strength; the end screen
         // appears after 5 seconds.
         if(factions[SelectedFactionIndex].history.planetCount == 0 && factions[SelectedFactionIndex].maxFleetsStrength == 0) { Invoke("EndGameDefeat", 5.0f); }
         else
         {
-            foreach(Faction i in factions) { if (i.history.planetCount == 0 && i.maxFleetsStrength == 0) { v++; } }
+            foreach(Faction f in factions) { if (f.history.planetCount == 0 && f.maxFleetsStrength == 0) { eliminated++; } }
             // Victory needs exactly three of the four factions eliminated; the player's faction is
             // known to be alive at this point.
-            if (v == 3) { Invoke("EndGameVictory", 5.0f); }
+            if (eliminated == 3) { Invoke("EndGameVictory", 5.0f); }
         }
     }
 

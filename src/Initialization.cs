@@ -134,9 +134,9 @@ public class Initialization : MonoBehaviour
             }
             else
             {
-                int posi = factionSectors[0] + i;
-                if (posi >= 3) { posi -= 3; }
-                factionSectors[i] = posi;
+                int sector = factionSectors[0] + i;
+                if (sector >= 3) { sector -= 3; }
+                factionSectors[i] = sector;
             }
         }
 

@@ -178,8 +178,8 @@ public class Missile : Ammo
 
         if (w.Target != null)
         {
-            var v1 = w.Target.position - t.position;
-            Quaternion lookRotation = Quaternion.LookRotation(Vector3.forward, v1);
+            var direction = w.Target.position - t.position;
+            Quaternion lookRotation = Quaternion.LookRotation(Vector3.forward, direction);
             t.rotation = Quaternion.Slerp(t.rotation, lookRotation, Time.deltaTime);
         }
 	}
@@ -191,8 +191,8 @@ public class Missile : Ammo
 
         if (w.Target != null)
         {
-            var v1 = w.Target.position - t.position;
-            Quaternion lookRotation = Quaternion.LookRotation(Vector3.forward, v1);
+            var direction = w.Target.position - t.position;
+            Quaternion lookRotation = Quaternion.LookRotation(Vector3.forward, direction);
             t.rotation = Quaternion.Slerp(t.rotation, lookRotation, Time.deltaTime * 0.25f);
         }
     }

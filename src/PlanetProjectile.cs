@@ -78,11 +78,11 @@ public class PlanetProjectile : MonoBehaviour
 
 		// Ship colliders report the hit to their parent, and parentless colliders take it
 		// themselves.
-		var player = coll.transform.parent;
+		var target = coll.transform.parent;
         
-		if (player != null)
+		if (target != null)
         {
-			player.SendMessage("Hit", damage, SendMessageOptions.DontRequireReceiver);
+			target.SendMessage("Hit", damage, SendMessageOptions.DontRequireReceiver);
         }
         
 		else

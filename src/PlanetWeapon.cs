@@ -112,14 +112,14 @@ public class PlanetWeapon : MonoBehaviour {
             return;
         }
 
-        Vector3 v1 = target.position - t.position;
+        Vector3 direction = target.position - t.position;
 
-        Quaternion lookRotation = Quaternion.LookRotation(Vector3.forward, v1);
+        Quaternion lookRotation = Quaternion.LookRotation(Vector3.forward, direction);
 
         t.rotation = Quaternion.Slerp(t.rotation, lookRotation, Time.deltaTime * 2f);
 
         // Fires only when aimed within 15 degrees of the target.
-        if (Vector3.Angle(t.up, v1) < 15f)
+        if (Vector3.Angle(t.up, direction) < 15f)
         {
             FireWeapon();
         }

@@ -74,8 +74,8 @@ public class ShieldField : MonoBehaviour
 		while(true)
 		{
 			// Clamped so an over-full or negative ratio never inverts or oversizes the bubble.
-			float sr = Mathf.Clamp(s.ShieldRatio, 0, 1);
-			t.localScale = defaultScale * sr;
+			float ratio = Mathf.Clamp(s.ShieldRatio, 0, 1);
+			t.localScale = defaultScale * ratio;
 			yield return new WaitForSeconds(1.0f);
 		}
 	}

@@ -22,7 +22,7 @@ public class Ship : MonoBehaviour
 	public GameObject shieldPrefab;
 	
 	Faction faction;
-	public Faction FAC
+	public Faction Faction
 	{
 		get{ return faction; }
 	}

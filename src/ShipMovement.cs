@@ -106,7 +106,7 @@ public class ShipMovement : MonoBehaviour
 				randomPos = Random.insideUnitCircle * 350.0f;
 				timer2 = 0;
 			}
-			targetPos = s.FAC.fleetBeacons[s.fleetId].transform.position + randomPos;
+			targetPos = s.Faction.fleetBeacons[s.fleetId].transform.position + randomPos;
 		}
 		else
 		{	

@@ -13,7 +13,7 @@ public class TutorialPageChange : MonoBehaviour {
 
     int pageIndex;
     int pageIndexBasedOnLanguage;
-    int activeLanguage;
+    int languageOffset;
     Image tutorPage;
 
     void Start () 
@@ -25,9 +25,9 @@ public class TutorialPageChange : MonoBehaviour {
     public void ChangePage() 
     {
         // Example: language 2 with page 1 shows sprite 7.
-        activeLanguage = Manager.LanguageIndex * 3;
+        languageOffset = Manager.LanguageIndex * 3;
         pageIndex++;
-        pageIndexBasedOnLanguage = pageIndex + activeLanguage;
+        pageIndexBasedOnLanguage = pageIndex + languageOffset;
 
         // Reaching the set count closes help; the reset runs after 0.4 seconds so the last page
         // stays visible while closing.
@@ -44,9 +44,9 @@ public class TutorialPageChange : MonoBehaviour {
 
     void Reset() 
     {
-        activeLanguage = Manager.LanguageIndex * 3;
+        languageOffset = Manager.LanguageIndex * 3;
         pageIndex = 0;
-        pageIndexBasedOnLanguage = pageIndex + activeLanguage;
+        pageIndexBasedOnLanguage = pageIndex + languageOffset;
         tutorPage.sprite = tutorImages[pageIndexBasedOnLanguage];
     }
 }
