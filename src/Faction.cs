@@ -123,7 +123,6 @@ public class Faction : MonoBehaviour {
             researchPoints = Mathf.Max(researchPoints, 0);
             techLevel++;
         }
-        int shipsId;
         for (int i = 0; i < techLevel; i++) {
             productionQueueId[i] = researchQueueId[i];
             history.shipsId = researchQueueId;
@@ -138,9 +137,8 @@ public class Faction : MonoBehaviour {
             StopCoroutine("IntervalUpdate");
             return;
         }
-        shipsId = researchQueueId[techLevel];
         // The next target is the research cost of the queued ship at the new tech level.
-        researchTarget = Game.Manager.data.shipsDB[shipsId].researchCost;
+        researchTarget = Game.Manager.data.shipsDB[researchQueueId[techLevel]].researchCost;
 
     }
 
