@@ -170,13 +170,14 @@ public class Commands
         o.WriteLine(string.Format(inv, "paused {0} in progress {1} finished {2} battle {3} quick info {4} time played {5:0.0} s",
             g.Pause, g.InProgress, g.Finish, g.battleSituation, g.QuickInfoEnable, g.timePlayed));
         Camera cam = Game.ingameCamera;
+        CameraControl control = cam.GetComponent<CameraControl>();
         AudioControl audio = g.GetComponent<AudioControl>();
         float vol;
-        cam.GetComponent<CameraControl>().sfxMixer.GetFloat("sfxVol", out vol);
+        control.sfxMixer.GetFloat("sfxVol", out vol);
         o.WriteLine(string.Format(inv, "camera {0} size {1:0} {2} | music {3} | {4} | sfx volume {5:0.0} dB | starfield {6}",
             V(cam.transform.position), cam.orthographicSize, cam.enabled ? "on" : "off",
-            audio.paused.audioMixer.current?.name, audio.musicOn.audioMixer.current?.name, vol, cam.GetComponent<CameraControl>().starfield.color));
-        foreach (Faction f in g.factions.Where(f => g.planets.Count > 0))
+            audio.paused.audioMixer.current?.name, audio.musicOn.audioMixer.current?.name, vol, control.starfield.color));
+        if (g.planets.Count > 0) foreach (Faction f in g.factions)
         {
             o.WriteLine(string.Format(inv,
                 "faction {0}{1} colour {2} tech {3} revenue {4:0.0} expenses {5:0.0} research {6:0}/{7:0} (+{8:0.0}) planets {9} ships {10} strength {11} queue {12} built {13} lost {14} beacons {15} score {16:0}",
